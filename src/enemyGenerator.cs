@@ -94,7 +94,7 @@ public class enemyGenerator:MonoBehaviour {
 			}
 			GameObject myEnemyCar1 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length - 1)]);
 			myEnemyCar1.transform.position = new Vector3 (myArr[myCurrent2Num], 1.8f, myCarPos.position.z + 250);
-			myEnemyCar1.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar0.transform.position.x;
+			myEnemyCar1.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar1.transform.position.x;
 			myEnemyCar1.GetComponent<CarController> ().maxSpeed = Random.Range (45,50);
 			myEnemyCar1.GetComponent<CarController> ().maxTorque = Random.Range (33,35);
 			myEnemyCar1.layer = 7;
@@ -120,7 +120,7 @@ public class enemyGenerator:MonoBehaviour {
 			}
 			GameObject myEnemyCar1 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length - 1)]);
 			myEnemyCar1.transform.position = new Vector3 (myArr[myCurrent2Num], 1.8f, myCarPos.position.z + 250);
-			myEnemyCar1.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar0.transform.position.x;
+			myEnemyCar1.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar1.transform.position.x;
 			myEnemyCar1.GetComponent<CarController> ().maxSpeed = Random.Range (40,45);
 			myEnemyCar1.GetComponent<CarController> ().maxTorque = Random.Range (30,32);
 			myEnemyCar1.layer = 7;
@@ -141,7 +141,7 @@ public class enemyGenerator:MonoBehaviour {
 
 			GameObject myEnemyCar2 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length - 1)]);
 			myEnemyCar2.transform.position = new Vector3 (myArr[myCurrent3Num], 1.8f, myCarPos.position.z + 250);
-			myEnemyCar2.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar0.transform.position.x;
+			myEnemyCar2.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar2.transform.position.x;
 			myEnemyCar2.GetComponent<CarController> ().maxSpeed = Random.Range (40,45);
 			myEnemyCar2.GetComponent<CarController> ().maxTorque = Random.Range (30,32);
 			myEnemyCar2.layer = 7;

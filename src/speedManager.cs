@@ -74,7 +74,7 @@ public class speedManager : MonoBehaviour {
 		myNosDeductor=PlayerPrefs.GetFloat("myNosDeductor");
 		myNosAdder=PlayerPrefs.GetFloat("myNosAdder");
 
-		myCarController.maxSpeed = PlayerPrefs.GetFloat("myCurrentmaxSpeed");
+		myCarController.maxSpeed = PlayerPrefs.GetFloat("myCurrentmaxSpeed", myCarController.maxSpeed);
 
 		myCarRegularSpeed = myCarController.maxSpeed;
 		myCarRegularTorque = myCarController.maxTorque;
@@ -125,14 +125,14 @@ public class speedManager : MonoBehaviour {
 				
 				if (myNosRemains > 0) {
 					
-					// Speed 0 means the value read in Start was empty; the current limits are then
-					// taken as the regular ones.
+					// A regular speed of 0 (a car with no speed of its own and none saved) takes
+					// the current limits as the regular ones.
 					if (myCarRegularSpeed == 0) {
 						myCarRegularSpeed = myCarController.maxSpeed;
 						myCarRegularTorque = myCarController.maxTorque;
 					}
 					
-					myCarController.maxSpeed = PlayerPrefs.GetFloat ("myCurrentMaxNitroSpeed");
+					myCarController.maxSpeed = PlayerPrefs.GetFloat ("myCurrentMaxNitroSpeed", myCarRegularSpeed);
 					myCarController.maxTorque = myCarRegularTorque * 1.3f;
 					
 					myCarFlame1.active = true;
