@@ -84,8 +84,8 @@ public static class Host {
 		if (o.GetComponent<Slider> () != null) {
 			line += ": " + o.GetComponent<Slider> ().value.ToString ("0.000", CultureInfo.InvariantCulture);
 		}
-		if (o.rigidbody != null) {
-			line += " at " + o.transform.position + ", velocity " + o.rigidbody.velocity;
+		if (o.GetComponent<Rigidbody> () != null) {
+			line += " at " + o.transform.position + ", velocity " + o.GetComponent<Rigidbody> ().velocity;
 		}
 		if (o.transform.rotation.w < 0.99999f) {
 			line += ", rotation " + o.transform.rotation;

@@ -63,7 +63,7 @@ public class enemyGenerator:MonoBehaviour {
 		float myCurrentPercentage = Random.Range (0, 100);
 
 		if (myCurrentPercentage < myVal1 ) {
-			GameObject myEnemyCar0 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length - 1)]);
+			GameObject myEnemyCar0 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length)]);
 			myEnemyCar0.transform.position = new Vector3 (myArr[Random.Range(0, 4)], 1.8f, myCarPos.position.z + 250);
 			myEnemyCar0.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar0.transform.position.x;
 			myEnemyCar0.GetComponent<CarController> ().maxSpeed = Random.Range (25, 50);
@@ -75,7 +75,7 @@ public class enemyGenerator:MonoBehaviour {
 		else if(myCurrentPercentage < myVal2) {
 			int myCurrent1Num = Random.Range (0, 4);
 
-			GameObject myEnemyCar0 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length - 1)]);
+			GameObject myEnemyCar0 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length)]);
 			myEnemyCar0.transform.position = new Vector3 (myArr[myCurrent1Num], 1.8f, myCarPos.position.z + 250);
 			myEnemyCar0.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar0.transform.position.x;
 			myEnemyCar0.GetComponent<CarController> ().maxSpeed = Random.Range (45,50);
@@ -92,7 +92,7 @@ public class enemyGenerator:MonoBehaviour {
 				}
 				myCurrent2Num = Random.Range (0, 4);
 			}
-			GameObject myEnemyCar1 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length - 1)]);
+			GameObject myEnemyCar1 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length)]);
 			myEnemyCar1.transform.position = new Vector3 (myArr[myCurrent2Num], 1.8f, myCarPos.position.z + 250);
 			myEnemyCar1.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar1.transform.position.x;
 			myEnemyCar1.GetComponent<CarController> ().maxSpeed = Random.Range (45,50);
@@ -103,7 +103,7 @@ public class enemyGenerator:MonoBehaviour {
 		else {
 			int myCurrent1Num = Random.Range (0, 4);
 
-			GameObject myEnemyCar0 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length - 1)]);
+			GameObject myEnemyCar0 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length)]);
 			myEnemyCar0.transform.position = new Vector3 (myArr[myCurrent1Num], 1.8f, myCarPos.position.z + 250);
 			myEnemyCar0.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar0.transform.position.x;
 			myEnemyCar0.GetComponent<CarController> ().maxSpeed = Random.Range (40,45);
@@ -118,7 +118,7 @@ public class enemyGenerator:MonoBehaviour {
 				}
 				myCurrent2Num = Random.Range (0, 4);
 			}
-			GameObject myEnemyCar1 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length - 1)]);
+			GameObject myEnemyCar1 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length)]);
 			myEnemyCar1.transform.position = new Vector3 (myArr[myCurrent2Num], 1.8f, myCarPos.position.z + 250);
 			myEnemyCar1.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar1.transform.position.x;
 			myEnemyCar1.GetComponent<CarController> ().maxSpeed = Random.Range (40,45);
@@ -139,7 +139,7 @@ public class enemyGenerator:MonoBehaviour {
 
 
 
-			GameObject myEnemyCar2 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length - 1)]);
+			GameObject myEnemyCar2 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length)]);
 			myEnemyCar2.transform.position = new Vector3 (myArr[myCurrent3Num], 1.8f, myCarPos.position.z + 250);
 			myEnemyCar2.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar2.transform.position.x;
 			myEnemyCar2.GetComponent<CarController> ().maxSpeed = Random.Range (40,45);
@@ -257,6 +257,7 @@ public class enemyGenerator:MonoBehaviour {
 				 if(myCurrentEnemy.transform.position.z < myCarPos.position.z - 16)
 				{
 					myEnemyObjects.RemoveAt(i);
+					i--;
 					Destroy(myCurrentEnemy);
 				}
 			}

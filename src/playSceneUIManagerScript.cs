@@ -27,7 +27,7 @@ public class playSceneUIManagerScript : MonoBehaviour {
 
 		// Pausing stops physics and Update-driven gameplay by setting timeScale to 0; only resume,
 		// home or replay set it back to 1.
-		if(Input.GetKey(KeyCode.Escape)){
+		if(Input.GetKeyDown(KeyCode.Escape)){
 			AdmobVNTIS._showBanner ();
 			Time.timeScale=0;AdmobVNTIS_Interstitial._showInterstitialImmediately();
 			mainPauseMenu.SetActive (true);

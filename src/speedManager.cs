@@ -100,7 +100,7 @@ public class speedManager : MonoBehaviour {
 
 			
 			// Forward velocity in m/s times 3.6 gives km/h, rounded up.
-			mySpeed = Mathf.Ceil (myCar.rigidbody.velocity.z * 36 / 10);
+			mySpeed = Mathf.Ceil (myCar.GetComponent<Rigidbody> ().velocity.z * 36 / 10);
 			
 			mySpeedText.GetComponent<Text> ().text = "Speed : " + mySpeed + " km/h";
 			// Score rate per frame: 0.5 above 100 km/h, 1 above 175 and 1.5 above 250; at 100 km/h

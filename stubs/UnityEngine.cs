@@ -67,7 +67,6 @@ namespace UnityEngine {
 		}
 
 		public T GetComponent<T> () => components.OfType<T> ().FirstOrDefault ();
-		public Rigidbody rigidbody => GetComponent<Rigidbody> ();
 		public void SetActive (bool value) => active = value;
 		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -222,12 +221,20 @@ namespace UnityEngine {
 
 	public enum KeyCode { Escape }
 
-	// Keys, axes and buttons are held by name at the value the host gave, until it sets them again.
+	// Keys, axes and buttons are held by name at the value the host gave, until it sets them again;
+	// a key pressed since the last frame is down for the next frame only.
 	public static class Input {
 		static readonly Dictionary<string, float> held = new Dictionary<string, float> ();
-		public static void Hold (string name, float value) => held[name] = value;
+		internal static readonly HashSet<string> pressed = new HashSet<string> ();
+		public static void Hold (string name, float value) {
+			if (value != 0 && Value (name) == 0) {
+				pressed.Add (name);
+			}
+			held[name] = value;
+		}
 		internal static float Value (string name) => held.GetValueOrDefault (name);
 		public static bool GetKey (KeyCode key) => Value (key.ToString ()) != 0;
+		public static bool GetKeyDown (KeyCode key) => pressed.Contains (key.ToString ());
 	}
 
 	public static class Application {
@@ -280,6 +287,7 @@ namespace UnityEngine {
 				Step ();
 			}
 			Call ("Update", null);
+			Input.pressed.Clear ();
 			if (pending != null) {
 				Load (pending);
 			}
@@ -301,9 +309,9 @@ namespace UnityEngine {
 
 		// Moves each rigidbody by its velocity; boxes of 2 x 2 x 4.5 that begin to overlap collide.
 		static void Step () {
-			List<GameObject> bodies = Objects.Where (o => o.activeInHierarchy && o.rigidbody != null).ToList ();
+			List<GameObject> bodies = Objects.Where (o => o.activeInHierarchy && o.GetComponent<Rigidbody> () != null).ToList ();
 			foreach (GameObject body in bodies) {
-				body.transform.position += body.rigidbody.velocity * Time.deltaTime;
+				body.transform.position += body.GetComponent<Rigidbody> ().velocity * Time.deltaTime;
 			}
 			for (int i = 0; i < bodies.Count; i++) {
 				for (int j = i + 1; j < bodies.Count; j++) {

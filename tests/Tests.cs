@@ -72,7 +72,7 @@ public abstract class Play {
 	protected static void Beside (GameObject rival, float dx, float dz) {
 		GameObject car = Find ("myCar");
 		rival.transform.position = new Vector3 (car.transform.position.x + dx, 1.8f, car.transform.position.z + dz);
-		rival.rigidbody.velocity = car.rigidbody.velocity;
+		rival.GetComponent<Rigidbody> ().velocity = car.GetComponent<Rigidbody> ().velocity;
 	}
 }
 
@@ -232,6 +232,7 @@ public class Jobs : Play {
 			}
 		}
 		Assert.Equal (80, waves);
+		Assert.Equal (3, seen.Select (r => r.name).Distinct ().Count ());
 	}
 
 	[Fact]
@@ -353,7 +354,7 @@ public class Rules : Play {
 	public void ScorePerFrameFollowsTheSpeedBands (float speed, float perFrame) {
 		PlayerPrefs.SetFloat ("myCurrentmaxSpeed", speed);
 		Open ("playScene");
-		Find ("myCar").rigidbody.velocity = new Vector3 (0, 0, speed);
+		Find ("myCar").GetComponent<Rigidbody> ().velocity = new Vector3 (0, 0, speed);
 		Run ("frames 10");
 		Assert.Equal (10 * perFrame, speedManager.myScore);
 	}
