@@ -50,8 +50,8 @@ public class myLerpScript : MonoBehaviour {
 								myCoinsText.GetComponent<Text> ().text = "Coins : " + Mathf.CeilToInt (speedManager.myScore / 100) + " (Score/100)";
 								myCOTText.GetComponent<Text> ().text = "Close Over Take : " + enemyGenerator.myCloseCallCount;
 								myRewardText.GetComponent<Text> ().text = "Reward : " + (enemyGenerator.myCloseCallCount * 10) + " (COT*10)";
-								// Coins are added to the saved total once per fatal crash, so each
-								// further hit while already below zero adds them again.
+								// Coins are added to the saved total at the fatal crash; time then
+								// stays stopped (resume keeps it so), so no further hit adds them.
 								int myTempPrevCoins = PlayerPrefs.GetInt ("myCoins") + Mathf.CeilToInt (speedManager.myScore / 100) + (enemyGenerator.myCloseCallCount * 10);
 								PlayerPrefs.SetInt ("myCoins", myTempPrevCoins);
 								myTotalCoins.GetComponent<Text> ().text = "Total Coins : " + PlayerPrefs.GetInt ("myCoins");

@@ -25,8 +25,8 @@ public class playSceneUIManagerScript : MonoBehaviour {
 			AdmobVNTIS._hideBanner ();
 		}
 
-		// Pausing stops physics and Update-driven gameplay by setting timeScale to 0; only resume,
-		// home or replay set it back to 1.
+		// Pausing stops physics and Update-driven gameplay by setting timeScale to 0; only resume
+		// (before game over), home or replay set it back to 1.
 		if(Input.GetKeyDown(KeyCode.Escape)){
 			AdmobVNTIS._showBanner ();
 			Time.timeScale=0;AdmobVNTIS_Interstitial._showInterstitialImmediately();
@@ -72,7 +72,9 @@ public class playSceneUIManagerScript : MonoBehaviour {
 	}
 	public void handleResumeBtnBtn(){
 		AdmobVNTIS._hideBanner();
-		Time.timeScale=1;
+		if(speedManager.myHealth>=0){
+			Time.timeScale=1;
+		}
 		mainPauseMenu.SetActive (false);
 	}
 }

@@ -260,6 +260,8 @@ public class Jobs : Play {
 		Assert.Equal ("Reward : 20 (COT*10)", Text ("myRewardText", "gameOverMenu"));
 		Assert.Equal ("Total Coins : 123", Text ("myTotalCoins", "gameOverMenu"));
 		Assert.Equal (123, PlayerPrefs.GetInt ("myCoins"));
+		Run ("input Escape 1", "input Escape 0", "click handleResumeBtnBtn");
+		Assert.Equal (0f, Time.timeScale);
 	}
 
 	[Fact]
