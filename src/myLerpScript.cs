@@ -79,13 +79,13 @@ public class myLerpScript : MonoBehaviour {
 						float deltaX = myCarPos.position.x - myXPosTrack;
 		
 						// Here we're creating a Vector3 that has our desired rotation
-			float myRotateZ= Mathf.Clamp(30.0f * deltaX ,-5.0f,5.0f);
-			myRotateZ=Mathf.CeilToInt(myRotateZ);
-						float myRotateY= Mathf.Clamp(-60.0f * deltaX ,-10.0f,10.0f);
+			float myRotateY= Mathf.Clamp(30.0f * deltaX ,-5.0f,5.0f);
 			myRotateY=Mathf.CeilToInt(myRotateY);
+						float myRotateZ= Mathf.Clamp(-60.0f * deltaX ,-10.0f,10.0f);
+			myRotateZ=Mathf.CeilToInt(myRotateZ);
 
 			myLerpObj.transform.rotation = 
-				Quaternion.Lerp (myLerpObj.transform.rotation, Quaternion.Euler(new Vector3(0,myRotateZ,myRotateY)), Time.deltaTime * turnSpeed);
+				Quaternion.Lerp (myLerpObj.transform.rotation, Quaternion.Euler(new Vector3(0,myRotateY,myRotateZ)), Time.deltaTime * turnSpeed);
 
 						if (speedManager.isBrakePressed) {
 								myLerpObj.transform.rotation = 

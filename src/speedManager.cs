@@ -38,35 +38,35 @@ public class speedManager : MonoBehaviour {
 		
 		myCarController = myCar.GetComponent<CarController> ();
 		
-		int myMyself = PlayerPrefs.GetInt ("mySelectedCar");
+		int mySelectedCar = PlayerPrefs.GetInt ("mySelectedCar");
 
 		// Base health is 1 plus the health upgrade level.
-		myHealth=1+PlayerPrefs.GetInt ("healthLevel" + myMyself);
+		myHealth=1+PlayerPrefs.GetInt ("healthLevel" + mySelectedCar);
 
-		float myNitroSpeed=PlayerPrefs.GetInt("nitroLevel"+myMyself);
-		print("myNitroLevel "+myNitroSpeed);
+		float myNitroLevel=PlayerPrefs.GetInt("nitroLevel"+mySelectedCar);
+		print("myNitroLevel "+myNitroLevel);
 
 		// Higher nitro levels burn less per frame and refill faster; any level outside 0 to 6
 		// keeps whatever values were saved last.
-		if(myNitroSpeed==0){
+		if(myNitroLevel==0){
 			PlayerPrefs.SetFloat("myNosDeductor",10f);
 			PlayerPrefs.SetFloat("myNosAdder",0.5f);
-		}else if(myNitroSpeed==1){
+		}else if(myNitroLevel==1){
 			PlayerPrefs.SetFloat("myNosDeductor",9.25f);
 			PlayerPrefs.SetFloat("myNosAdder",0.9f);
-		}else if(myNitroSpeed==2){
+		}else if(myNitroLevel==2){
 			PlayerPrefs.SetFloat("myNosDeductor",8.5f);
 			PlayerPrefs.SetFloat("myNosAdder",1.2f);
-		}else if(myNitroSpeed==3){
+		}else if(myNitroLevel==3){
 			PlayerPrefs.SetFloat("myNosDeductor",7.75f);
 			PlayerPrefs.SetFloat("myNosAdder",1.5f);
-		}else if(myNitroSpeed==4){
+		}else if(myNitroLevel==4){
 			PlayerPrefs.SetFloat("myNosDeductor",7f);
 			PlayerPrefs.SetFloat("myNosAdder",1.8f);
-		}else if(myNitroSpeed==5){
+		}else if(myNitroLevel==5){
 			PlayerPrefs.SetFloat("myNosDeductor",6.25f);
 			PlayerPrefs.SetFloat("myNosAdder",2.1f);
-		}else if(myNitroSpeed==6){
+		}else if(myNitroLevel==6){
 			PlayerPrefs.SetFloat("myNosDeductor",5f);
 			PlayerPrefs.SetFloat("myNosAdder",2.4f);
 		}
