@@ -164,8 +164,6 @@ public class enemyGenerator:MonoBehaviour {
 
 
 
-		float myCurrentPos = myCarPos.position.z - lastCarPos;
-
 		// A wave is due once the player has travelled past the interval along z; the interval is
 		// then rerolled to 40-99 and the distance restarts from here.
 		if (myCarPos.position.z - lastCarPos > myGenerationInterval) {
@@ -250,7 +248,7 @@ public class enemyGenerator:MonoBehaviour {
 
 				// Uncounted cars ahead of the player are kept facing straight along the road.
 				if(myCurrentEnemy.tag == "enemySpawned")
-				myCurrentEnemy.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 0));
+				myCurrentEnemy.transform.rotation = Quaternion.identity;
 			}else{
 				 // Cars more than 16 units behind the player are dropped from the list and
 				 // destroyed.

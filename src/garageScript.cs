@@ -28,13 +28,9 @@ public class garageScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		int myCurrentStatus=PlayerPrefs.GetInt("isFirstTime");
-
 		// A missing key reads as 0, so 0 marks a first launch; car 0 is then owned and selected
 		// with zero coins.
-		if(myCurrentStatus==0){
-			myCurrentStatus=11;
-
+		if(PlayerPrefs.GetInt("isFirstTime")==0){
 			PlayerPrefs.SetInt("isFirstTime",11);
 			PlayerPrefs.SetInt("myIndex",0);
 			myIndex=0;

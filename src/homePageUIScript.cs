@@ -43,8 +43,7 @@ public class homePageUIScript : MonoBehaviour {
 		print("adhjsk123123l");
 		// From -1000 the count climbs back, so the popup next shows when it reaches 8, 1008 opens
 		// later.
-		int currentAppOpen = -1000;
-		PlayerPrefs.SetInt ("myAppOpenCount", currentAppOpen);
+		PlayerPrefs.SetInt ("myAppOpenCount", -1000);
 		myRatePopup.SetActive (false);
 		Application.OpenURL("market://details?id=com.LorvaFen.crazyMonsterTruck");
 

@@ -52,8 +52,7 @@ public class myLerpScript : MonoBehaviour {
 								myRewardText.GetComponent<Text> ().text = "Reward : " + (enemyGenerator.myCloseCallCount * 10) + " (COT*10)";
 								// Coins are added to the saved total at the fatal crash; time then
 								// stays stopped (resume keeps it so), so no further hit adds them.
-								int myTempPrevCoins = PlayerPrefs.GetInt ("myCoins") + Mathf.CeilToInt (speedManager.myScore / 100) + (enemyGenerator.myCloseCallCount * 10);
-								PlayerPrefs.SetInt ("myCoins", myTempPrevCoins);
+								PlayerPrefs.SetInt ("myCoins", PlayerPrefs.GetInt ("myCoins") + Mathf.CeilToInt (speedManager.myScore / 100) + (enemyGenerator.myCloseCallCount * 10));
 								myTotalCoins.GetComponent<Text> ().text = "Total Coins : " + PlayerPrefs.GetInt ("myCoins");
 						}
 						// Retagging stops the same enemy from costing health twice, since only the
@@ -95,7 +94,7 @@ public class myLerpScript : MonoBehaviour {
 								
 								// Inside a 0.07 dead zone the car counts as driving straight and
 								// its body is eased back to level.
-								if (deltaX <= 0.07 && myCarPos.position.x - myXPosTrack >= -0.07) {
+								if (deltaX <= 0.07 && deltaX >= -0.07) {
 										
 										myLerpObj.transform.rotation = 
 												Quaternion.Slerp (myLerpObj.transform.rotation, 
