@@ -27,9 +27,9 @@ public class enemyGenerator:MonoBehaviour {
 	/// Thresholds on a 0-99 roll: below 50 spawns one car, 50-79 two, 80 and up three (50%, 30%,
 	/// 20%).
 	/// </summary>
-	float myVal1 = 50;
-	float myVal2 = 80;
-	float myVal3 = 100;
+	float myOneCarLimit = 50;
+	float myTwoCarsLimit = 80;
+	float myThreeCarsLimit = 100;
 
 	int myGenerationInterval = 20;
 
@@ -62,7 +62,7 @@ public class enemyGenerator:MonoBehaviour {
 
 		float myCurrentPercentage = Random.Range (0, 100);
 
-		if (myCurrentPercentage < myVal1 ) {
+		if (myCurrentPercentage < myOneCarLimit ) {
 			GameObject myEnemyCar0 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length)]);
 			myEnemyCar0.transform.position = new Vector3 (myArr[Random.Range(0, 4)], 1.8f, myCarPos.position.z + 250);
 			myEnemyCar0.GetComponent<myPosTrackerScript> ().myXPosTrack = myEnemyCar0.transform.position.x;
@@ -72,7 +72,7 @@ public class enemyGenerator:MonoBehaviour {
 			myEnemyObjects.Add (myEnemyCar0);
 	   
 		}
-		else if(myCurrentPercentage < myVal2) {
+		else if(myCurrentPercentage < myTwoCarsLimit) {
 			int myCurrent1Num = Random.Range (0, 4);
 
 			GameObject myEnemyCar0 = (GameObject)Instantiate (myEnemyCars[Random.Range (0, myEnemyCars.Length)]);

@@ -9,10 +9,10 @@ using UnityEngine.UI;
 public class playSceneUIManagerScript : MonoBehaviour {
 
 	public GameObject mainPauseMenu;
-	int myNum;
+	int myFrameCount;
 	// Use this for initialization
 	void Start () {
-		myNum=0;
+		myFrameCount=0;
 	}
 	
 	// Update is called once per frame
@@ -20,8 +20,8 @@ public class playSceneUIManagerScript : MonoBehaviour {
 
 		// Counts frames so the banner is hidden exactly once, on the fifth frame after the scene
 		// starts.
-		myNum = myNum + 1;
-		if (myNum == 5) {
+		myFrameCount = myFrameCount + 1;
+		if (myFrameCount == 5) {
 			AdmobVNTIS._hideBanner ();
 		}
 
