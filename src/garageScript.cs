@@ -73,7 +73,7 @@ public class garageScript : MonoBehaviour {
 		myMaxNOSSpeed.GetComponent<Text>().text="Max NOS Speed : "+myMaxNitroCarSpeed+" Km/h";
 		myMaxNOSSpeed1.GetComponent<Text>().text="Max NOS Speed : "+myMaxNitroCarSpeed+" Km/h";
 
-		// myPriceArr, mySpeedArr and myCars must all be at least as long as myCars, and the
+		// myPriceArr and mySpeedArr must be at least as long as myCars, and the
 		// upgrade arrays need entries for levels 0 to 5.
 		myCarCurrentPrice=	myPriceArr[myIndex];
 		myCoinsText.GetComponent<Text>().text="$ "+myAvailableCoins;
